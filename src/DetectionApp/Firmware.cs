@@ -1,0 +1,108 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+
+namespace DetectionApp
+{
+    class Firmware
+    {
+        private bool willBeUpdated = false;
+
+        /// <summary>
+        /// The tool and the binary are expected two folders above filePath. For C:\a\b\c\x.bin,
+        /// appDir is "C:\a\b\".
+        /// </summary>
+        public void UpDateFirmware(string filePath)
+        {
+            char[] delimiter = { '\\' };
+            string[] appDirPath = filePath.Split(delimiter);
+            string configFilePath = "", appDir = "";
+
+            int len = appDirPath.Length;
+            // Leaves out the last two path parts, the file name and its parent folder.
+            for (int i = 0; i < len - 2; i++)
+            {
+                string dir = appDirPath[i];
+                appDir = appDir + dir + "\\";
+            }
+            string exeFilePath = appDir + "propellent.exe";
+            configFilePath = appDir + "autoexec.binary";
+            bool exeFileExists = System.IO.File.Exists(exeFilePath);
+            bool newConfigFileExists = System.IO.File.Exists(appDir + "autoexec.binary");
+            Console.WriteLine("Exe File exists." + exeFileExists);
+            Console.WriteLine("Binary File exists." + newConfigFileExists);
+            if (exeFileExists && newConfigFileExists)
+            {
+                // The path is quoted so spaces survive. /EEPROM is passed as given.
+                string ARGS = "\"" + configFilePath + "\" /EEPROM";
+                Console.WriteLine("Sending command: " + ARGS);
+                // The result of ExecuteCommand is not checked, so willBeUpdated becomes true even
+                // if the launch fails.
+                ExecuteCommand(exeFilePath, ARGS);
+                willBeUpdated = true;
+            }
+            else
+            {
+                if (MessageBox.Show("Firmware does not updating.", "Passive Scan is up to date.",
+                                                  MessageBoxButtons.OK,
+                                                  MessageBoxIcon.Warning,
+                                                  MessageBoxDefaultButton.Button1) == DialogResult.OK)
+                {
+                    willBeUpdated = false;
+                }
+            }
+        }
+
+        public bool WillBeUpdated()
+        {
+            if(willBeUpdated)
+            {
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Blocks until the tool exits. Standard output is read only after exit, so a tool that
+        /// writes more than the pipe can hold may never finish.
+        /// </summary>
+        public bool ExecuteCommand(string exeDir, string args)
+        {
+            try
+            {
+                Console.WriteLine("exeDir: " + exeDir);
+                Console.WriteLine("args: " + args);
+                System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo();
+                info.FileName = exeDir;
+                info.Arguments = args;
+                info.RedirectStandardOutput = true;
+                info.UseShellExecute = false;
+                info.CreateNoWindow = false;
+
+                using (var process = new System.Diagnostics.Process())
+                {
+                    process.StartInfo = info;
+                    process.Start();
+                    process.WaitForExit();
+                    Console.WriteLine(process.StandardOutput.ReadToEnd());
+                }
+
+                // Returns true whatever the process exit code is. It is false only when starting
+                // or waiting throws.
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("*** Error occured executing the following commands.");
+                Console.WriteLine(exeDir);
+                Console.WriteLine(args);
+                Console.WriteLine(ex.Message);
+                return false;
+            }
+        }
+    }
+}
