@@ -2,7 +2,6 @@ using System;
 using InTheHand.Net.Bluetooth;
 using InTheHand.Net;
 using InTheHand.Net.Sockets;
-using InTheHand.Net.Ports;
 using System.IO;
 using System.Net.Sockets;
 using System.Timers;

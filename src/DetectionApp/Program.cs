@@ -12,7 +12,12 @@ namespace DetectionApp
       static void Main()
       {
          Application.EnableVisualStyles();
+         // Must run before any window is created, otherwise Windows Forms throws.
          Application.SetCompatibleTextRenderingDefault(false);
+
+         // Runs before the main form exists.
+         SqlAccess.CheckDataBaseExist();
+
          // The saved UsePassword setting picks the first form, and only that form runs the message
          // loop.
          bool usePW = Properties.Settings.Default.UsePassword;
@@ -24,7 +29,10 @@ namespace DetectionApp
          }
          else
          {
-            Application.Run(new MainPage());
+            using (MainPage mainForm = new MainPage())
+            {
+               Application.Run(mainForm);
+            }
          }
       }
    }

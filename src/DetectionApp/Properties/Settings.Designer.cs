@@ -86,5 +86,14 @@ namespace DetectionApp.Properties
             get { return (int)this["defaultSetpoint"]; }
             set { this["defaultSetpoint"] = value; }
         }
+
+        [UserScopedSetting]
+        [DebuggerNonUserCode]
+        [DefaultSettingValue("")]
+        public string Password
+        {
+            get { return (string)this["Password"]; }
+            set { this["Password"] = value; }
+        }
     }
 }
