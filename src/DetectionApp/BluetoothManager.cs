@@ -167,11 +167,9 @@ namespace DetectionApp
 
         public void DisconnectSerialPort()
         {
-            // thisDevice must be non-null here. Calling this before StartBluetooth throws.
-            if (thisDevice.Connected)
-            {
-                thisDevice.Close();
-            }
+            // thisDevice must be non-null here. Calling this before StartBluetooth throws. The client
+            // is closed even when the link has already dropped, so its socket is released.
+            thisDevice.Close();
             if(stream != null)
             {
                 stream.Close();
@@ -200,6 +198,12 @@ namespace DetectionApp
                         try
                         {
                             outputString = sr.ReadLine();
+                            // A null read means the gateway has ended the stream, even while the
+                            // client still reports connected, so reading stops.
+                            if (outputString == null)
+                            {
+                                break;
+                            }
                             readings.Add(outputString + "\n");
                             // After more than 75 lines the UI shows the scanning text, and it does
                             // so again on every further line until 201 lines clear the list.

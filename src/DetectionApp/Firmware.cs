@@ -37,10 +37,8 @@ namespace DetectionApp
                 // The path is quoted so spaces survive. /EEPROM is passed as given.
                 string ARGS = "\"" + configFilePath + "\" /EEPROM";
                 Console.WriteLine("Sending command: " + ARGS);
-                // The result of ExecuteCommand is not checked, so willBeUpdated becomes true even
-                // if the launch fails.
-                ExecuteCommand(exeFilePath, ARGS);
-                willBeUpdated = true;
+                // willBeUpdated is true only when the tool could be started.
+                willBeUpdated = ExecuteCommand(exeFilePath, ARGS);
             }
             else
             {
@@ -67,8 +65,8 @@ namespace DetectionApp
         }
 
         /// <summary>
-        /// Blocks until the tool exits. Standard output is read only after exit, so a tool that
-        /// writes more than the pipe can hold may never finish.
+        /// Blocks until the tool exits. Standard output is read to its end before the wait, so a
+        /// tool that writes more than the pipe can hold is not blocked.
         /// </summary>
         public bool ExecuteCommand(string exeDir, string args)
         {
@@ -87,8 +85,8 @@ namespace DetectionApp
                 {
                     process.StartInfo = info;
                     process.Start();
-                    process.WaitForExit();
                     Console.WriteLine(process.StandardOutput.ReadToEnd());
+                    process.WaitForExit();
                 }
 
                 // Returns true whatever the process exit code is. It is false only when starting

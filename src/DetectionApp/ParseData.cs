@@ -53,13 +53,14 @@ namespace DetectionApp
          string trimder = "\n";
          // Splitting on newline only, so a carriage return stays at the end of each piece and Trim
          // removes it before parsing.
-         string[] SpeechBlock = waveFormData.Split(trimder.ToCharArray());
+         string[] SpeechBlock = (waveFormData.EndsWith(trimder) ? waveFormData : waveFormData + trimder).Split(trimder.ToCharArray());
          int wavformSize = SpeechBlock.Length;
          Console.WriteLine("wavformSize is: " + wavformSize);
 
          trimder = "\t";
 
-         // The last split piece is never parsed; with a trailing newline that piece is empty.
+         // The last split piece is never parsed: a newline is added above to data that lacks one, so
+         // that piece is always the empty one after the final newline.
          for (int p = 0; p <= wavformSize-2; p++)
          {
             string[] waveformData = SpeechBlock[p].Split(trimder.ToCharArray());
@@ -133,8 +134,8 @@ namespace DetectionApp
                   if (splitData.Length == 8)
                   {
                      // Even columns go to leftData and odd columns to rightData, at offsets 0,
-                     // 199, 399 and 599 plus the row count. For the third stored row (count 2),
-                     // column 2 goes to leftData[201].
+                     // 200, 400 and 600 plus the row count. For the third stored row (count 2),
+                     // column 2 goes to leftData[202].
                      foreach (string seg in splitData)
                      {
                         {
@@ -150,33 +151,33 @@ namespace DetectionApp
                            }
                            if (segNumber == 2)
                            {
-                              ParseData.leftData[199 + leftCount] = (Int32.Parse(splitData[segNumber]));
+                              ParseData.leftData[200 + leftCount] = (Int32.Parse(splitData[segNumber]));
                               segNumber++;
                            }
                            if (segNumber == 3)
                            {
-                              ParseData.rightData[199 + rightCount] = (Int32.Parse(splitData[segNumber]));
+                              ParseData.rightData[200 + rightCount] = (Int32.Parse(splitData[segNumber]));
                               segNumber++;
                            }
                            if (segNumber == 4)
                            {
-                              ParseData.leftData[399 + leftCount] = (Int32.Parse(splitData[segNumber]));
+                              ParseData.leftData[400 + leftCount] = (Int32.Parse(splitData[segNumber]));
                               segNumber++;
                            }
                            if (segNumber == 5)
                            {
-                              ParseData.rightData[399 + rightCount] = (Int32.Parse(splitData[segNumber]));
+                              ParseData.rightData[400 + rightCount] = (Int32.Parse(splitData[segNumber]));
                               segNumber++;
                            }
                            if (segNumber == 6)
                            {
                               // Both counters advance once per stored row, here and at column 7.
-                              ParseData.leftData[599 + leftCount++] = (Int32.Parse(splitData[segNumber]));
+                              ParseData.leftData[600 + leftCount++] = (Int32.Parse(splitData[segNumber]));
                               segNumber++;
                            }
                            if (segNumber == 7)
                            {
-                              ParseData.rightData[599 + rightCount++] = (Int32.Parse(splitData[segNumber]));
+                              ParseData.rightData[600 + rightCount++] = (Int32.Parse(splitData[segNumber]));
                               segNumber++;
                            }
                         }

@@ -111,22 +111,14 @@ namespace InTheHand.Net.Sockets
         }
 
         /// <summary>
-        /// False once the link is closed from either end.
+        /// As the socket's: the state as of its last operation, so a link that the other end has
+        /// ended still counts as connected until a read or write fails or the client is closed.
         /// </summary>
         public bool Connected
         {
             get
             {
-                try
-                {
-                    Socket socket = link?.Client;
-                    return socket != null && socket.Connected
-                           && !(socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0);
-                }
-                catch (ObjectDisposedException)
-                {
-                    return false;
-                }
+                return link?.Client != null && link.Client.Connected;
             }
         }
 

@@ -104,7 +104,7 @@ namespace DetectionApp.Tests
             ConnectAndCalibrate();
             string line = "1\t2\t3\t4\t5\t6\t7\t8";
 
-            gateway.Send(Enumerable.Repeat(line, 76).ToArray());
+            gateway.Send(new[] { "DETECT" }.Concat(Enumerable.Repeat(line, 75)).ToArray());
             Ui.WaitFor(() => page.detection_indicator.Text == "Scanning.");
             gateway.Send(Enumerable.Repeat(line, 124).ToArray());
             Thread.Sleep(500);
@@ -112,7 +112,12 @@ namespace DetectionApp.Tests
 
             gateway.Send(line);
             Ui.WaitFor(() => page.log_text.Text.Contains("System Triggered"));
-            Assert.Equal(201, Text(() => page.data_text.Text).Split('\n').Count(shown => shown.Trim() == line));
+            Assert.Equal(200, Text(() => page.data_text.Text).Split('\n').Count(shown => shown.Trim() == line));
+
+            // The gateway ending the stream stops the reading: no empty lines pile up into bursts.
+            gateway.Dispose();
+            Thread.Sleep(500);
+            Assert.Single(Text(() => page.log_text.Text).Split('\n'), logged => logged.Contains("System Triggered"));
         }
 
         [Fact]

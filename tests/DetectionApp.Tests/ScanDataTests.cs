@@ -28,8 +28,11 @@ namespace DetectionApp.Tests
             Assert.Equal(sample, ParseData.GetData());
             Assert.Equal(sample.Replace("\n", "\r\n"), shown.Replace("\r\n", "\n").Replace("\n", "\r\n"));
             string[] firstRow = sample.Split('\n')[0].Split('\t');
+            string[] lastRow = sample.Split('\n')[199].Split('\t');
             Assert.Equal(int.Parse(firstRow[0]), ParseData.GetLeftData()[0]);
-            Assert.Equal(int.Parse(firstRow[7]), ParseData.GetRightData()[599]);
+            Assert.Equal(int.Parse(firstRow[2]), ParseData.GetLeftData()[200]);
+            Assert.Equal(int.Parse(firstRow[7]), ParseData.GetRightData()[600]);
+            Assert.Equal(int.Parse(lastRow[6]), ParseData.GetLeftData()[799]);
         }
 
         [Fact]
@@ -42,6 +45,10 @@ namespace DetectionApp.Tests
 
             Assert.Equal(new[] { 1, 3, 5, 7 }, new[] { 0, 200, 400, 600 }.Select(i => ParseData.GetLeftData()[i]));
             Assert.Equal(new[] { 2, 4, 6, 8 }, new[] { 0, 200, 400, 600 }.Select(i => ParseData.GetRightData()[i]));
+
+            // A file whose last row has no newline after it is parsed to its last row.
+            ParseData.ProcessWaveform(Rows(200, "5\t5\t5\t5\t5\t5\t5\t6").TrimEnd('\n'));
+            Assert.Equal(6, ParseData.GetRightData()[799]);
         }
 
         [Fact]
@@ -73,8 +80,8 @@ namespace DetectionApp.Tests
 
             ParseData.ProcessWaveform(Rows(199, "2\t2\t2\t2\t2\t2\t2\t2") + "2\t2\n");
 
-            Assert.Equal(2, ParseData.GetLeftData()[797]);
-            Assert.Equal(1, ParseData.GetLeftData()[798]);
+            Assert.Equal(2, ParseData.GetLeftData()[798]);
+            Assert.Equal(1, ParseData.GetLeftData()[799]);
         }
     }
 }
