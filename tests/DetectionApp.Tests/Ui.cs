@@ -30,7 +30,12 @@ namespace DetectionApp.Tests
                 control.CreateControl();
                 IntPtr handle = control.Handle;
                 ready.Set();
-                Application.Run();
+                // A program run from its Main on this thread ends this loop along with its own, so
+                // the loop starts again.
+                while (true)
+                {
+                    Application.Run();
+                }
             });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
@@ -50,30 +55,43 @@ namespace DetectionApp.Tests
         }
 
         /// <summary>
-        /// Starts the program from its Main, as its exe does, hands the first form it opens to the
-        /// job on that form's thread, then closes the form, which ends the program.
+        /// Starts the program from its Main, as its exe does, on the UI thread (Mono's Windows Forms
+        /// is not safe with two UI threads), hands the first form it opens to the job once the loop
+        /// is idle, then closes the form, which ends the program.
         /// </summary>
         public static void RunProgram(Action<Form> job)
         {
-            Form[] before = Run(() => Application.OpenForms.Cast<Form>().ToArray());
-            Thread program = new Thread(() => AppDomain.CurrentDomain.ExecuteAssembly(typeof(MainPage).Assembly.Location));
-            program.IsBackground = true;
-            program.SetApartmentState(ApartmentState.STA);
-            program.Start();
-            Form form = null;
-            WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(open => !before.Contains(open))) != null);
-            form.Invoke((MethodInvoker)(() =>
+            Exception failure = Run(() =>
             {
-                try
+                Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+                Exception caught = null;
+                EventHandler idle = null;
+                idle = (sender, args) =>
                 {
-                    job(form);
-                }
-                finally
-                {
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(open => !before.Contains(open));
+                    if (form == null)
+                    {
+                        return;
+                    }
+                    Application.Idle -= idle;
+                    try
+                    {
+                        job(form);
+                    }
+                    catch (Exception ex)
+                    {
+                        caught = ex;
+                    }
                     form.Close();
-                }
-            }));
-            Assert.True(program.Join(TimeSpan.FromSeconds(10)), "the program did not end");
+                };
+                Application.Idle += idle;
+                AppDomain.CurrentDomain.ExecuteAssembly(typeof(MainPage).Assembly.Location);
+                return caught;
+            });
+            if (failure != null)
+            {
+                throw failure;
+            }
         }
 
         public static void WaitFor(Func<bool> condition)
