@@ -25,13 +25,13 @@ namespace DetectionApp
          DirectoryInfo solutionDir = Directory.GetParent(exeDir).Parent;
          string ResourcesDir = Path.Combine(solutionDir.FullName, "Resources");
 
-         string bmps = null;
-         using (StreamReader fioTIffs = File.OpenText(ResourcesDir + @"\200pts.txt"))
+         string scanText = null;
+         using (StreamReader scanReader = File.OpenText(ResourcesDir + @"\200pts.txt"))
          {
-            bmps = fioTIffs.ReadToEnd();
+            scanText = scanReader.ReadToEnd();
          }
 
-         ProcessWaveform(bmps);
+         ProcessWaveform(scanText);
       }
 
       /// <summary>
@@ -49,58 +49,58 @@ namespace DetectionApp
          int[] channel6 = new int[200];
          int[] channel7 = new int[200];
 
-         waveFormData = waveData.Substring(0, waveData.Length);
-         string trimder = "\n";
+         waveFormData = waveData;
+         string delimiter = "\n";
          // Splitting on newline only, so a carriage return stays at the end of each piece and Trim
          // removes it before parsing.
-         string[] SpeechBlock = (waveFormData.EndsWith(trimder) ? waveFormData : waveFormData + trimder).Split(trimder.ToCharArray());
-         int wavformSize = SpeechBlock.Length;
-         Console.WriteLine("wavformSize is: " + wavformSize);
+         string[] lines = (waveFormData.EndsWith(delimiter) ? waveFormData : waveFormData + delimiter).Split(delimiter.ToCharArray());
+         int lineCount = lines.Length;
+         Console.WriteLine("wavformSize is: " + lineCount);
 
-         trimder = "\t";
+         delimiter = "\t";
 
          // The last split piece is never parsed: a newline is added above to data that lacks one, so
          // that piece is always the empty one after the final newline.
-         for (int p = 0; p <= wavformSize-2; p++)
+         for (int p = 0; p <= lineCount-2; p++)
          {
-            string[] waveformData = SpeechBlock[p].Split(trimder.ToCharArray());
-            if (waveformData.Length > 1)
+            string[] fields = lines[p].Split(delimiter.ToCharArray());
+            if (fields.Length > 1)
             {
                // A parse error stops the rest of that row, and fields already stored for it are
                // kept.
                try
                {
-                  if (!string.IsNullOrEmpty(waveformData[0]))
+                  if (!string.IsNullOrEmpty(fields[0]))
                   {
-                     channel0[p] = Int32.Parse(waveformData[0].Trim());
+                     channel0[p] = Int32.Parse(fields[0].Trim());
                   }
-                  if (!string.IsNullOrEmpty(waveformData[1]))
+                  if (!string.IsNullOrEmpty(fields[1]))
                   {
-                     channel4[p] = Int32.Parse(waveformData[1].Trim());
+                     channel4[p] = Int32.Parse(fields[1].Trim());
                   }
-                  if (!string.IsNullOrEmpty(waveformData[2]))
+                  if (!string.IsNullOrEmpty(fields[2]))
                   {
-                     channel2[p] = Int32.Parse(waveformData[2].Trim());
+                     channel2[p] = Int32.Parse(fields[2].Trim());
                   }
-                  if (!string.IsNullOrEmpty(waveformData[3]))
+                  if (!string.IsNullOrEmpty(fields[3]))
                   {
-                     channel6[p] = Int32.Parse(waveformData[3].Trim());
+                     channel6[p] = Int32.Parse(fields[3].Trim());
                   }
-                  if (!string.IsNullOrEmpty(waveformData[4]))
+                  if (!string.IsNullOrEmpty(fields[4]))
                   {
-                     channel1[p] = Int32.Parse(waveformData[4].Trim());
+                     channel1[p] = Int32.Parse(fields[4].Trim());
                   }
-                  if (!string.IsNullOrEmpty(waveformData[5]))
+                  if (!string.IsNullOrEmpty(fields[5]))
                   {
-                     channel5[p] = Int32.Parse(waveformData[5].Trim());
+                     channel5[p] = Int32.Parse(fields[5].Trim());
                   }
-                  if (!string.IsNullOrEmpty(waveformData[6]))
+                  if (!string.IsNullOrEmpty(fields[6]))
                   {
-                     channel3[p] = Int32.Parse(waveformData[6].Trim());
+                     channel3[p] = Int32.Parse(fields[6].Trim());
                   }
-                  if (!string.IsNullOrEmpty(waveformData[7]))
+                  if (!string.IsNullOrEmpty(fields[7]))
                   {
-                     channel7[p] = Int32.Parse(waveformData[7].Trim());
+                     channel7[p] = Int32.Parse(fields[7].Trim());
                   }
                }
                catch (Exception)
@@ -112,12 +112,12 @@ namespace DetectionApp
 
          // Left and right sets are filled only with at least 201 pieces, i.e. 200 lines plus the
          // piece after the final newline.
-         if (wavformSize >= 201)
+         if (lineCount >= 201)
          {
             int rightCount = 0;
             int leftCount = 0;
 
-            foreach (string datum in SpeechBlock)
+            foreach (string datum in lines)
             {
                int chunkSize = datum.Length;
                datum.Trim();
@@ -126,8 +126,8 @@ namespace DetectionApp
                // Pieces of length 0 or 1, such as blank lines, are skipped.
                if (chunkSize > 1)
                {
-                  trimder = "\t";
-                  string[] splitData = datum.Split(trimder.ToCharArray());
+                  delimiter = "\t";
+                  string[] splitData = datum.Split(delimiter.ToCharArray());
 
                   // Only rows with exactly eight fields are stored; other rows leave earlier
                   // values in place.
@@ -187,7 +187,7 @@ namespace DetectionApp
             }
          }
 
-         Array.Clear(SpeechBlock, 0, SpeechBlock.Length);
+         Array.Clear(lines, 0, lines.Length);
 
          // Averages cover all 200 slots, so rows that were not parsed count as zero.
          Console.WriteLine("Ch0 average is: " + channel0.Average());
