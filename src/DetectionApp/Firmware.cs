@@ -17,7 +17,7 @@ namespace DetectionApp
         {
             char[] delimiter = { '\\' };
             string[] appDirPath = filePath.Split(delimiter);
-            string configFilePath = "", appDir = "";
+            string binaryFilePath = "", appDir = "";
 
             int len = appDirPath.Length;
             // Leaves out the last two path parts, the file name and its parent folder.
@@ -27,15 +27,15 @@ namespace DetectionApp
                 appDir = appDir + dir + "\\";
             }
             string exeFilePath = appDir + "propellent.exe";
-            configFilePath = appDir + "autoexec.binary";
+            binaryFilePath = appDir + "autoexec.binary";
             bool exeFileExists = System.IO.File.Exists(exeFilePath);
-            bool newConfigFileExists = System.IO.File.Exists(appDir + "autoexec.binary");
+            bool binaryFileExists = System.IO.File.Exists(appDir + "autoexec.binary");
             Console.WriteLine("Exe File exists." + exeFileExists);
-            Console.WriteLine("Binary File exists." + newConfigFileExists);
-            if (exeFileExists && newConfigFileExists)
+            Console.WriteLine("Binary File exists." + binaryFileExists);
+            if (exeFileExists && binaryFileExists)
             {
                 // The path is quoted so spaces survive. /EEPROM is passed as given.
-                string ARGS = "\"" + configFilePath + "\" /EEPROM";
+                string ARGS = "\"" + binaryFilePath + "\" /EEPROM";
                 Console.WriteLine("Sending command: " + ARGS);
                 // willBeUpdated is true only when the tool could be started.
                 willBeUpdated = ExecuteCommand(exeFilePath, ARGS);
@@ -68,14 +68,14 @@ namespace DetectionApp
         /// Blocks until the tool exits. Standard output is read to its end before the wait, so a
         /// tool that writes more than the pipe can hold is not blocked.
         /// </summary>
-        public bool ExecuteCommand(string exeDir, string args)
+        public bool ExecuteCommand(string exeFilePath, string args)
         {
             try
             {
-                Console.WriteLine("exeDir: " + exeDir);
+                Console.WriteLine("exeDir: " + exeFilePath);
                 Console.WriteLine("args: " + args);
                 System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo();
-                info.FileName = exeDir;
+                info.FileName = exeFilePath;
                 info.Arguments = args;
                 info.RedirectStandardOutput = true;
                 info.UseShellExecute = false;
@@ -96,7 +96,7 @@ namespace DetectionApp
             catch (Exception ex)
             {
                 Console.WriteLine("*** Error occured executing the following commands.");
-                Console.WriteLine(exeDir);
+                Console.WriteLine(exeFilePath);
                 Console.WriteLine(args);
                 Console.WriteLine(ex.Message);
                 return false;
