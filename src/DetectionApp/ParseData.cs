@@ -22,8 +22,8 @@ namespace DetectionApp
          // Resources is looked up two folders above the executable, e.g. from bin\Debug up to the
          // project folder.
          string exeDir = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-         DirectoryInfo solutionDir = Directory.GetParent(exeDir).Parent;
-         string ResourcesDir = Path.Combine(solutionDir.FullName, "Resources");
+         DirectoryInfo projectDir = Directory.GetParent(exeDir).Parent;
+         string ResourcesDir = Path.Combine(projectDir.FullName, "Resources");
 
          string scanText = null;
          using (StreamReader scanReader = File.OpenText(ResourcesDir + @"\200pts.txt"))
