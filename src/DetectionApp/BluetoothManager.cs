@@ -246,9 +246,7 @@ namespace DetectionApp
                             {
                                 if (getMedHigh)
                                 {
-                                    string joinedString = "";
-
-                                    joinedString = string.Join("", readings.ToArray());
+                                    string joinedString = string.Join("", readings.ToArray());
                                     Console.WriteLine("getHighMed outputString is: " + outputString);
                                     char[] splitchar = { '\n' };
                                     // The split leaves an empty last entry, so two stored lines
@@ -259,7 +257,7 @@ namespace DetectionApp
                                     {
                                         MainForm.Invoke((MethodInvoker)(() =>
                                         {
-                                            MainForm.max_value.Text = splitString[0].ToString().Trim();
+                                            MainForm.max_value.Text = splitString[0].Trim();
                                             MainForm.Log("Max Threshold Setting: " + MainForm.max_value.Text);
                                             try
                                             {
