@@ -56,10 +56,10 @@ namespace DetectionApp.Tests
 
         /// <summary>
         /// Starts the program from its Main, as its exe does, on the UI thread (Mono's Windows Forms
-        /// is not safe with two UI threads), hands the first form it opens to the job once the loop
+        /// is not safe with two UI threads), hands the first form it opens to the work once the loop
         /// is idle, then closes the form, which ends the program.
         /// </summary>
-        public static void RunProgram(Action<Form> job)
+        public static void RunProgram(Action<Form> work)
         {
             Exception failure = Run(() =>
             {
@@ -76,7 +76,7 @@ namespace DetectionApp.Tests
                     Application.Idle -= idle;
                     try
                     {
-                        job(form);
+                        work(form);
                     }
                     catch (Exception ex)
                     {
