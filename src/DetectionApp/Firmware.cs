@@ -29,7 +29,7 @@ namespace DetectionApp
             string exeFilePath = appDir + "propellent.exe";
             binaryFilePath = appDir + "autoexec.binary";
             bool exeFileExists = System.IO.File.Exists(exeFilePath);
-            bool binaryFileExists = System.IO.File.Exists(appDir + "autoexec.binary");
+            bool binaryFileExists = System.IO.File.Exists(binaryFilePath);
             Console.WriteLine("Exe File exists." + exeFileExists);
             Console.WriteLine("Binary File exists." + binaryFileExists);
             if (exeFileExists && binaryFileExists)
