@@ -26,7 +26,7 @@ namespace DetectionApp.Tests
             });
 
             Assert.Equal(sample, ParseData.GetData());
-            Assert.Equal(sample.Replace("\n", "\r\n"), shown.Replace("\r\n", "\n").Replace("\n", "\r\n"));
+            Assert.Equal(sample, shown.Replace("\r\n", "\n"));
             string[] firstRow = sample.Split('\n')[0].Split('\t');
             string[] lastRow = sample.Split('\n')[199].Split('\t');
             Assert.Equal(int.Parse(firstRow[0]), ParseData.GetLeftData()[0]);
